@@ -37,7 +37,6 @@ void Serve(TcpClient client)
         int type;
         byte[] message;
         try { (type, message) = ReadMessage(stream); }
-        catch (EndOfStreamException) { return; }
         catch (IOException) { return; }
         byte[] reply;
         try
