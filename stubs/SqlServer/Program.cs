@@ -45,7 +45,7 @@ void Serve(TcpClient client)
             {
                 0x12 => new byte[] { 0x00, 0, 11, 0, 6, 0x01, 0, 17, 0, 1, 0xFF, 15, 0, 0x07, 0xD0, 0, 0, 2 }, // PRELOGIN: version, no encryption
                 0x10 => LoginAck(),
-                0x01 => Execute(db, Encoding.Unicode.GetString(message, BitConverter.ToInt32(message), message.Length - BitConverter.ToInt32(message)), []),
+                0x01 => Execute(db, Encoding.Unicode.GetString(message.AsSpan(BitConverter.ToInt32(message))), []),   // SQL batch after ALL_HEADERS
                 0x03 => Rpc(db, message),
                 _ => Done(new BinaryWriter(new MemoryStream()), 0, 0),
             };
@@ -148,18 +148,11 @@ byte[] Execute(SqliteConnection db, string sql, IEnumerable<(string, object)> pa
     using var reader = cmd.ExecuteReader();
     var w = new BinaryWriter(new MemoryStream());
     if (reader.FieldCount == 0) return Done(w, 0x10, reader.RecordsAffected);
-    var rows = new List<object[]>();
     var kinds = new char[reader.FieldCount];   // i: INTN, b: VARBINARY(max), s: NVARCHAR(max); by declared type
     for (int i = 0; i < kinds.Length; i++)
     {
         string t = reader.GetDataTypeName(i).ToUpperInvariant();
         kinds[i] = t.Contains("INT") ? 'i' : t.Contains("IMAGE") || t.Contains("BLOB") || t.Contains("BINARY") ? 'b' : 's';
-    }
-    while (reader.Read())
-    {
-        var row = new object[kinds.Length];
-        reader.GetValues(row);
-        rows.Add(row);
     }
     w.Write((byte)0x81); w.Write((short)kinds.Length);    // COLMETADATA
     for (int i = 0; i < kinds.Length; i++)
@@ -169,9 +162,12 @@ byte[] Execute(SqliteConnection db, string sql, IEnumerable<(string, object)> pa
         else { w.Write((byte)(kinds[i] == 'b' ? 0xA5 : 0xE7)); w.Write((ushort)0xFFFF); if (kinds[i] == 's') w.Write(collation); }
         w.Write((byte)reader.GetName(i).Length); w.Write(Encoding.Unicode.GetBytes(reader.GetName(i)));
     }
-    foreach (var row in rows)
+    int count = 0;
+    for (; reader.Read(); count++)
     {
         w.Write((byte)0xD1);
+        var row = new object[kinds.Length];
+        reader.GetValues(row);
         for (int i = 0; i < kinds.Length; i++)
         {
             if (kinds[i] == 'i') { if (row[i] is DBNull) w.Write((byte)0); else { w.Write((byte)8); w.Write(Convert.ToInt64(row[i])); } }
@@ -185,7 +181,7 @@ byte[] Execute(SqliteConnection db, string sql, IEnumerable<(string, object)> pa
             }
         }
     }
-    return Done(w, 0x10, rows.Count);
+    return Done(w, 0x10, count);
 }
 
 byte[] Error(string text)
