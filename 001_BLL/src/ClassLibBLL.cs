@@ -228,19 +228,19 @@ namespace BLL
                 fs5.Read(b5, 0, (int)fs5.Length);
                 sqlString = "INSERT INTO dbo.wenzhang (WZname,WZn,zuozhe,leixing,Images1,Images2,Images3,Images4,Images5) values (@Title,@Content,@Maker,@Kind,@Image1,@Image2,@Image3,@Image4,@Image5)";
             };
-            if (AddStr1 == "")
+            if (AddStr1 + AddStr2 + AddStr3 + AddStr4 + AddStr5 == "")
             {
                 DataSet ds = new ConnectDB().DS(sqlString, TitleStr, ContentStr, UID, KindStr);
             }
-            else if (AddStr2 == "")
+            else if (AddStr2 + AddStr3 + AddStr4 + AddStr5 == "")
             {
                 DataSet ds = new ConnectDB().DS(sqlString, TitleStr, ContentStr, UID, KindStr, b1);
             }
-            else if (AddStr3 == "")
+            else if (AddStr3 + AddStr4 + AddStr5 == "")
             {
                 DataSet ds = new ConnectDB().DS(sqlString, TitleStr, ContentStr, UID, KindStr, b1, b2);
             }
-            else if (AddStr4 == "")
+            else if (AddStr4 + AddStr5 == "")
             {
                 DataSet ds = new ConnectDB().DS(sqlString, TitleStr, ContentStr, UID, KindStr, b1, b2, b3);
 
