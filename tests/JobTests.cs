@@ -124,7 +124,7 @@ public class JobTests
             Assert.Single(new ShowListBoxSearch().LB(new ListBox(), title).Items);
         }
         string gaps = "空位" + Id();      //前面的图片路径留空, 后面的填上
-        ShareButtonCS.UpdateShare(gaps, "内容", "作者", "其他淬火", "", files[1], "", files[3], "");
+        Share(gaps, "其他淬火", "", files[1], "", files[3]);
         int[] shown = { 0, 20, 0, 40, 0 };
         for (int i = 1; i <= 5; i++)
         {
