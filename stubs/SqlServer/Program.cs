@@ -1,6 +1,6 @@
 // Stand-in for SQL Server, not SQL Server itself: a small TDS server on 127.0.0.1 that serves the
 // program's System.Data.SqlClient and hands the SQL on to SQLite, rewriting only the T-SQL that
-// 002_DAL's ConnectDB and schema use. On a new database file it first runs the schema file.
+// DAL's ConnectDB and schema use. On a new database file it first runs the schema file.
 // Usage: dotnet SqlServer.dll <port> <database file> <schema file>
 using System.Net;
 using System.Net.Sockets;
