@@ -77,7 +77,6 @@ namespace BLL
             DataSet ds = new ConnectDB().DSUC2ListBox(TitleStr, "");
             if (ds.Tables[0].Rows[0]["Images" + PicNum].ToString() != "")
             {
-                string StrIMGInDS = ds.Tables[0].Rows[0]["Images" + PicNum].ToString();
                 b = (byte[])ds.Tables[0].Rows[0]["Images" + PicNum];
             }
             return b;
@@ -143,7 +142,6 @@ namespace BLL
             DataSet ds = new ConnectDB().DSUC2ListBox(TitleStr, "");
                 if (ds.Tables[0].Rows[0]["Images" + PicNum].ToString() != "")
                 {
-                    string StrIMGInDS = ds.Tables[0].Rows[0]["Images" + PicNum].ToString();
                     b = (byte[])ds.Tables[0].Rows[0]["Images" + PicNum];
                 }
             return b;
@@ -230,28 +228,28 @@ namespace BLL
             };
             if (AddStr1 + AddStr2 + AddStr3 + AddStr4 + AddStr5 == "")
             {
-                DataSet ds = new ConnectDB().DS(sqlString, TitleStr, ContentStr, UID, KindStr);
+                new ConnectDB().DS(sqlString, TitleStr, ContentStr, UID, KindStr);
             }
             else if (AddStr2 + AddStr3 + AddStr4 + AddStr5 == "")
             {
-                DataSet ds = new ConnectDB().DS(sqlString, TitleStr, ContentStr, UID, KindStr, b1);
+                new ConnectDB().DS(sqlString, TitleStr, ContentStr, UID, KindStr, b1);
             }
             else if (AddStr3 + AddStr4 + AddStr5 == "")
             {
-                DataSet ds = new ConnectDB().DS(sqlString, TitleStr, ContentStr, UID, KindStr, b1, b2);
+                new ConnectDB().DS(sqlString, TitleStr, ContentStr, UID, KindStr, b1, b2);
             }
             else if (AddStr4 + AddStr5 == "")
             {
-                DataSet ds = new ConnectDB().DS(sqlString, TitleStr, ContentStr, UID, KindStr, b1, b2, b3);
+                new ConnectDB().DS(sqlString, TitleStr, ContentStr, UID, KindStr, b1, b2, b3);
 
             }
             else if (AddStr5 == "")
             {
-                DataSet ds = new ConnectDB().DS(sqlString, TitleStr, ContentStr, UID, KindStr, b1, b2, b3, b4);
+                new ConnectDB().DS(sqlString, TitleStr, ContentStr, UID, KindStr, b1, b2, b3, b4);
             }
             else
             {
-                DataSet ds = new ConnectDB().DS(sqlString, TitleStr, ContentStr, UID, KindStr, b1, b2, b3, b4, b5);
+                new ConnectDB().DS(sqlString, TitleStr, ContentStr, UID, KindStr, b1, b2, b3, b4, b5);
             }
         }
 
