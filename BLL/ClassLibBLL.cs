@@ -10,28 +10,28 @@ namespace BLL
     {
         public ListBox LB(ListBox ListBox1,int intBTChoose)    //按搜索类型重新显示LisBox包含项
         {
-            string a = "真空淬火";
+            string KindStr = "真空淬火";
             switch (intBTChoose)
             {
                 case 1:
-                    a = "真空淬火";
+                    KindStr = "真空淬火";
                     break;
                 case 2:
-                    a = "油水淬火";
+                    KindStr = "油水淬火";
                     break;
                 case 3:
-                    a = "其他淬火";
+                    KindStr = "其他淬火";
                     break;
                 case 4:
-                    a = "回火";
+                    KindStr = "回火";
                     break;
                 case 5:
-                    a = "其他";
+                    KindStr = "其他";
                     break;
                 default:
                     break;
             }
-            DataSet ds1 = new ConnectDB().DSUC3ListBox(a);
+            DataSet ds1 = new ConnectDB().DSUC3ListBox(KindStr);
             ListBox1.Items.Clear();
             for (int i = 0; i < ds1.Tables[0].Rows.Count; i++)
             {
