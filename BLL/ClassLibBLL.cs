@@ -92,7 +92,7 @@ namespace BLL
             else
             {
                 PB.Visible = false;
-            };
+            }
             return PB;
         }
     }
@@ -157,7 +157,7 @@ namespace BLL
             else
             {
                 PB.Visible = false;
-            };
+            }
             return PB;
         }
     }
@@ -176,7 +176,7 @@ namespace BLL
             else
             {
                 JudgeTitle = false;
-            };
+            }
             return JudgeTitle;
         }
 
@@ -196,7 +196,7 @@ namespace BLL
                 b1 = new byte[fs1.Length];
                 fs1.Read(b1, 0, (int)fs1.Length);
                 sqlString = "INSERT INTO dbo.wenzhang (WZname,WZn,zuozhe,leixing,Images1) values (@Title,@Content,@Maker,@Kind,@Image1)";
-            };
+            }
 
             if (AddStr2 != "")
             {
@@ -204,28 +204,28 @@ namespace BLL
                 b2 = new byte[fs2.Length];
                 fs2.Read(b2, 0, (int)fs2.Length);
                 sqlString = "INSERT INTO dbo.wenzhang (WZname,WZn,zuozhe,leixing,Images1,Images2) values (@Title,@Content,@Maker,@Kind,@Image1,@Image2)";
-            };
+            }
             if (AddStr3 != "")
             {
                 FileStream fs3 = new FileStream(AddStr3, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 b3 = new byte[fs3.Length];
                 fs3.Read(b3, 0, (int)fs3.Length);
                 sqlString = "INSERT INTO dbo.wenzhang (WZname,WZn,zuozhe,leixing,Images1,Images2,Images3) values (@Title,@Content,@Maker,@Kind,@Image1,@Image2,@Image3)";
-            };
+            }
             if (AddStr4 != "")
             {
                 FileStream fs4 = new FileStream(AddStr4, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 b4 = new byte[fs4.Length];
                 fs4.Read(b4, 0, (int)fs4.Length);
                 sqlString = "INSERT INTO dbo.wenzhang (WZname,WZn,zuozhe,leixing,Images1,Images2,Images3,Images4) values (@Title,@Content,@Maker,@Kind,@Image1,@Image2,@Image3,@Image4)";
-            };
+            }
             if (AddStr5 != "")
             {
                 FileStream fs5 = new FileStream(AddStr5, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 b5 = new byte[fs5.Length];
                 fs5.Read(b5, 0, (int)fs5.Length);
                 sqlString = "INSERT INTO dbo.wenzhang (WZname,WZn,zuozhe,leixing,Images1,Images2,Images3,Images4,Images5) values (@Title,@Content,@Maker,@Kind,@Image1,@Image2,@Image3,@Image4,@Image5)";
-            };
+            }
             if (AddStr1 + AddStr2 + AddStr3 + AddStr4 + AddStr5 == "")
             {
                 new ConnectDB().DS(sqlString, TitleStr, ContentStr, UID, KindStr);
