@@ -245,13 +245,13 @@ namespace DAL
 
         }
 
-        public DataSet DSUC3ListBoxSearch(String KindStr)
+        public DataSet DSUC3ListBoxSearch(String SearchStr)
         {
-            string ResultStr = "select * from wenzhang where WZname like '%' + @Kind + '%' order by ID desc";
+            string ResultStr = "select * from wenzhang where WZname like '%' + @Search + '%' order by ID desc";
 
             SqlConnection con = new wtlbs.Class1().Msqlcon();
             SqlCommand cmd = new SqlCommand(ResultStr, con);
-            cmd.Parameters.Add("@Kind", SqlDbType.VarChar).Value = KindStr ?? String.Empty;
+            cmd.Parameters.Add("@Search", SqlDbType.VarChar).Value = SearchStr ?? String.Empty;
             SqlDataAdapter da = new SqlDataAdapter(cmd);
             con.Open();
             DataSet ds = new DataSet();
