@@ -226,11 +226,11 @@ namespace DAL
 
         public DataSet DSUC3ListBox(String KindStr)
         {
-            String ResultStr = "select * from wenzhang where leixing=@Kind order by ID desc";
+            String Sqlstring = "select * from wenzhang where leixing=@Kind order by ID desc";
 
             
             SqlConnection con = new wtlbs.Class1().Msqlcon();
-            SqlCommand cmd = new SqlCommand(ResultStr, con);
+            SqlCommand cmd = new SqlCommand(Sqlstring, con);
             cmd.Parameters.Add("@Kind", SqlDbType.VarChar).Value = KindStr ?? String.Empty;
             SqlDataAdapter da = new SqlDataAdapter(cmd);
             con.Open();           
@@ -247,10 +247,10 @@ namespace DAL
 
         public DataSet DSUC3ListBoxSearch(String SearchStr)
         {
-            string ResultStr = "select * from wenzhang where WZname like '%' + @Search + '%' order by ID desc";
+            string Sqlstring = "select * from wenzhang where WZname like '%' + @Search + '%' order by ID desc";
 
             SqlConnection con = new wtlbs.Class1().Msqlcon();
-            SqlCommand cmd = new SqlCommand(ResultStr, con);
+            SqlCommand cmd = new SqlCommand(Sqlstring, con);
             cmd.Parameters.Add("@Search", SqlDbType.VarChar).Value = SearchStr ?? String.Empty;
             SqlDataAdapter da = new SqlDataAdapter(cmd);
             con.Open();
