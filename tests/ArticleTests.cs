@@ -10,7 +10,7 @@ using MainProgram;
 using Xunit;
 
 // 各项功能的测试, 经由主界面所用的BLL/DAL类, 连接stubs/中的SQL Server替身
-public class JobTests
+public class ArticleTests
 {
     static readonly string[] Kinds = { "真空淬火", "油水淬火", "其他淬火", "回火", "其他" };
 
