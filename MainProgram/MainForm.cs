@@ -33,7 +33,7 @@ namespace MainProgram
             pbNew = Pictures(p1, tbNew);
 
             string[] kinds = { "真空淬火", "油水淬火", "其他淬火", "回火", "其他" };      //分类与搜索
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < kinds.Length; i++)
             {
                 int k = i + 1;
                 Button btnKind = Add(p2, new Button(), 10 + i * 90, 10, 85, 26);
@@ -84,7 +84,7 @@ namespace MainProgram
             tb.ReadOnly = true;
             tb.ScrollBars = ScrollBars.Vertical;
             PictureBox[] pbs = new PictureBox[5];
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < pbs.Length; i++)
             {
                 pbs[i] = Add(page, new PictureBox(), 270 + i * 122, 370, 112, 112);
                 pbs[i].SizeMode = PictureBoxSizeMode.Zoom;
@@ -109,7 +109,7 @@ namespace MainProgram
             lbNewTime.Text = "时间: " + show.Label9Str(title);
             lbNewTitle.Text = "标题: " + show.Label4Str(title);
             tbNew.Text = show.TBStr(title);
-            for (int i = 0; i < 5; i++) show.PB(pbNew[i], title, i + 1);
+            for (int i = 0; i < pbNew.Length; i++) show.PB(pbNew[i], title, i + 1);
         }
 
         private void lbSearch_SelectedIndexChanged(object sender, EventArgs e)      //显示所选的分类或搜索文章
@@ -120,7 +120,7 @@ namespace MainProgram
             lbSearchAuthor.Text = "作者: " + show.Label2Str(title);
             lbSearchTitle.Text = "标题: " + show.Label4Str(title);
             tbSearch.Text = show.TBStr(title);
-            for (int i = 0; i < 5; i++) show.PB(pbSearch[i], title, i + 1);
+            for (int i = 0; i < pbSearch.Length; i++) show.PB(pbSearch[i], title, i + 1);
         }
 
         private void btnAdd_Click(object sender, EventArgs e)      //按顺序添加图片, 最多5张
@@ -131,7 +131,7 @@ namespace MainProgram
             int n = Array.IndexOf(paths, "");
             paths[n] = ofd.FileName;
             lbPaths.Text += "图片" + (n + 1) + ": " + ofd.FileName + "\n";
-            btnAdd.Enabled = n < 4;
+            btnAdd.Enabled = n < paths.Length - 1;
         }
 
         private void btnShare_Click(object sender, EventArgs e)        //分享, 标题已存在则不保存
